@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -95,7 +94,6 @@ public class SettingControlTests
             panel.Controls["addressText"].Text = string.Empty;
             Assert.StartsWith("Could not connect", ClickTestConnection(panel));
         }
-        listener.Close();
     }
 
     /// <summary>
