@@ -164,8 +164,7 @@ namespace SharePointOLActionUI2
         {
             if (action != null)
             {
-                bool res = action.TestConnection();
-                if (res)
+                if (action.TestConnection())
                 {
                     MessageBox.Show(this, Resources.Message_ConnectionTest_Success, Resources.Message_ConnectionTest_Title, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, GetMessageBoxOptions(this));
                 }
@@ -222,8 +221,7 @@ namespace SharePointOLActionUI2
                 // Without UriKind, relative or empty text throws here and ends in the failure
                 // message below.
                 newAction.TargetUri = new Uri(addressText.Text);
-                bool success = newAction.TestConnection();
-                if (success)
+                if (newAction.TestConnection())
                 {
                     MessageBox.Show(this, Resources.Message_ConnectionTest_Success, Resources.Message_ConnectionTest_Title, MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, GetMessageBoxOptions(this));
                 }
