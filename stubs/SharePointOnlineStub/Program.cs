@@ -40,12 +40,12 @@ namespace SharePointOnlineStub
                 string folder = Path.Combine(site, Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/'));
                 if (context.Request.Headers["Authorization"] != expected)
                 {
-                    response.StatusCode = 401;
+                    response.StatusCode = (int)HttpStatusCode.Unauthorized;
                     response.AddHeader("WWW-Authenticate", "Basic realm=\"SharePoint\"");
                 }
                 else if (!Directory.Exists(folder))
                 {
-                    response.StatusCode = 404;
+                    response.StatusCode = (int)HttpStatusCode.NotFound;
                 }
                 response.Close();
             }
